@@ -135,7 +135,7 @@ public class GameManager : MonoBehaviourPunCallbacks
                     }
 
                     // Init UI
-                    if (!_panelWin.activeInHierarchy)
+                    if (_panelWin.activeInHierarchy)
                         _panelWin.SetActive(false);
                     _sideCard.HidePanel();
 
