@@ -65,8 +65,7 @@ public class Game
         try
         {
             Do(line.Split(' ', StringSplitOptions.RemoveEmptyEntries), line.Trim());
-            for (float t = 0; t < SettleTime; t += FrameTime)
-                Engine.Frame(FrameTime);
+            Frames(SettleTime);
         }
         catch (Exception e)
         {
@@ -109,10 +108,7 @@ public class Game
             case "leave": Click("Button_Leave", () => Find<GameManager>().LeaveRoom()); break;
             case "key": Engine.PressKey(Enum.Parse<KeyCode>(words[1], true)); break;
             case "mouse": Engine.MoveMouse(float.Parse(words[1]), float.Parse(words[2])); break;
-            case "wait":
-                for (float t = 0; t < float.Parse(words[1]); t += FrameTime)
-                    Engine.Frame(FrameTime);
-                break;
+            case "wait": Frames(float.Parse(words[1])); break;
             case "other-opens": OtherDevice.OpensRoom(words[1]); break;
             case "other-enters": OtherDevice.EntersRoom(); break;
             case "other-loads": OtherDevice.LoadsLevel(words[1]); break;
@@ -126,13 +122,20 @@ public class Game
         }
     }
 
+    private static void Frames(float seconds)
+    {
+        for (float t = 0; t < seconds; t += FrameTime)
+            Engine.Frame(FrameTime);
+    }
+
     /// <summary>
-    /// A control takes input only while it is on screen, shown and interactable.
+    /// A control takes input only while it is on screen, shown (a popped-out card has no size) and interactable.
     /// </summary>
     private static void Click(string name, Action onInput)
     {
         GameObject control = GameObject.Find(name);
-        if (control != null && control.GetComponent<Image>()?.enabled != false && control.GetComponent<Button>()?.interactable != false)
+        if (control != null && control.transform.localScale.x > 0 && control.GetComponent<Image>()?.enabled != false
+            && control.GetComponent<Button>()?.interactable != false)
             onInput();
         else
             Console.WriteLine(name + " can't be used now");
