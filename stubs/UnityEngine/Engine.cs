@@ -95,7 +95,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
@@ -116,7 +115,7 @@ namespace UnityEngine.SceneManagement
                 if (g.transform.parent == null && !g._kept)
                     Object.Destroy(g);
             }
-            _active = new Scene { name = _scenes[sceneBuildIndex].name, buildIndex = sceneBuildIndex };
+            _active = new Scene { name = _scenes[sceneBuildIndex].name };
             // Serialized fields are set while building, before any Awake, as Unity's loader does.
             _loading = true;
             _scenes[sceneBuildIndex].build();
