@@ -90,7 +90,7 @@ namespace Photon.Pun
             if (_rooms.TryGetValue(roomName, out Room room) && room.PlayerCount < room.MaxPlayers)
                 Enter(room);
             else
-                Later(null, c => c.OnJoinRoomFailed(32758, room == null ? "Game does not exist" : "Game full"));
+                Later(null, c => c.OnJoinRoomFailed(room == null ? (short)32758 : (short)32765, room == null ? "Game does not exist" : "Game full"));
             return true;
         }
 
