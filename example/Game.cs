@@ -84,7 +84,14 @@ public class Game
         {
             case null: break;
             case "host": Click("Button_Host", () => Find<Launcher>().HostAJourney()); break;
-            case "open-join": Click("Button_OpenJoin", () => _panelJoin.SetActive(true)); break;
+            case "open-join":
+                // The scene's button swaps the main menu for the join panel.
+                Click("Button_OpenJoin", () =>
+                {
+                    GameObject.Find("Panel_MainMenu").SetActive(false);
+                    _panelJoin.SetActive(true);
+                });
+                break;
             case "type":
                 // The field's value-changed event runs the join button's check.
                 Click("Input_Code", () =>
@@ -149,7 +156,7 @@ public class Game
         {
             string[] panels = { "Panel_MainMenu", "Panel_Host", "Panel_Join" };
             return screen + $"panels: {string.Join(", ", panels.Where(p => GameObject.Find(p) != null))} | code {Find<TMP_Text>()?.text}"
-                + $" | field \"{Find<TMP_InputField>()?.text}\" | Join {OnOff("Button_Join")} | volume {Find<Slider>().value}\n";
+                + $" | field \"{Find<TMP_InputField>()?.text}\" | Join {OnOff("Button_Join")} | volume {Find<Slider>()?.value}\n";
         }
         Transform camera = Find<OrbitCamera>().transform;
         UI_Hand hand = Find<UI_Hand>();

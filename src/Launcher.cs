@@ -128,6 +128,8 @@ public class Launcher : MonoBehaviourPunCallbacks
     public override void OnJoinRoomFailed(short returnCode, string message)
     {
         Debug.Log("Fail to join room " + _gameProgress.RoomName);
+        // The join panel closed on Join, so the main menu comes back for another try.
+        _panelMainMenu.SetActive(true);
         base.OnJoinRoomFailed(returnCode, message);
     }
 

@@ -50,7 +50,7 @@ public class JobTests
 
         string unknown = game.Run("join");
         Assert.Contains("Fail to join room ABC123", unknown);
-        Assert.Contains("[Menu]", unknown);
+        Assert.Contains("[Menu] panels: Panel_MainMenu |", unknown);
 
         string joined = Play(game, "other-opens XYZ789", "open-join", "type xyz789", "join");
         Assert.Contains("Room XYZ789 joined.", joined);
