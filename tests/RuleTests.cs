@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: the seeded pools and the arrows' one pick.
+/// The rules that play rests on: the seeded pools and the arrows' one pick.
 /// </summary>
 public class RuleTests
 {

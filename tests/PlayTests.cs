@@ -9,9 +9,9 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, played through the example's scenes as a player would.
+/// One test for each part of play, through the example's scenes as a player would play it.
 /// </summary>
-public class JobTests
+public class PlayTests
 {
     public static string Play(Game game, params string[] commands) => string.Concat(commands.Select(game.Run));
 
